@@ -565,10 +565,11 @@ public class SPGrannyAI : MonoBehaviour
                 {
                     closestDistance = distance;
                     currentClosestConsumable = curItem;
-                    aIPath.target = currentClosestConsumable.transform;
                 }
             }
         }
+        if (currentClosestConsumable != null)
+            aIPath.target = currentClosestConsumable.transform;
         IMS.CanCharacterMove(true);
     }
 

@@ -94,6 +94,9 @@ public class SpawnManager : MonoBehaviour
     public GameObject rockPrefabMP, rockPrefabSP;
     public List<GameObject> rockSpawnPoints = new List<GameObject>();
 
+    // Each town's settings, read at PlayerPrefs "QueuedTown". The game has one town.
+    public static List<Town> towns = new List<Town> { new Town { dementiaMeter = 500 } };
+
     public static GameObject publicGrenadePrefabSP;//Used for the NPC to spawn grenades. Cant acces them otherwise, easier this way instead of finding the placeholder.
 
     /// <summary>

@@ -1,0 +1,7 @@
+/// <summary>
+/// A town's settings.
+/// </summary>
+public class Town
+{
+    public int dementiaMeter;
+}
