@@ -11,7 +11,10 @@ public class SPGrenade : MonoBehaviour
     void Start()
     {
         if (maxArmTime > 0)
+        {
+            Debug.Log("Grenade armed at " + transform.position);
             Invoke("Explode", Random.Range(minArmTime, maxArmTime));
+        }
     }
 
     void Explode()

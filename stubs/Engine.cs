@@ -21,12 +21,10 @@ namespace UnityEngine
         public static void DrawRay(Vector3 start, Vector3 direction, Color color, float duration) { }
     }
 
+    /// <summary>Nothing is stored here, so every key reads as its default.</summary>
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, int> ints = new Dictionary<string, int>();
-        public static int GetInt(string key, int defaultValue = 0) { return ints.TryGetValue(key, out int value) ? value : defaultValue; }
-        public static void SetInt(string key, int value) { ints[key] = value; }
-        internal static void Reset() { ints.Clear(); }
+        public static int GetInt(string key, int defaultValue = 0) { return defaultValue; }
     }
 
     public struct AnimatorStateInfo
@@ -156,7 +154,6 @@ namespace UnityEngine
             timers.Clear();
             coroutines.Clear();
             Physics.Reset();
-            PlayerPrefs.Reset();
             Random.Reset();
             Time.time = Time.deltaTime = 0;
             Time.frameCount = 0;
