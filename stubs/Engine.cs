@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): time, logging, player prefs, the animator (no controller
 // asset here: it holds the state the scene or Play gives it) and the player loop that runs the frames.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -38,10 +37,10 @@ namespace UnityEngine
     {
         string state = "";
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public bool GetBool(string name) { return bools.TryGetValue(name, out bool value) && value; }
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public void SetFloat(string name, float value) { floats[name] = value; }
+        /// <summary>Nothing is rendered here, so a float parameter such as the animation speed changes nothing.</summary>
+        public void SetFloat(string name, float value) { }
         public void Play(string stateName) { state = stateName; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(state); }
     }
@@ -102,7 +101,8 @@ namespace UnityEngine
             Time.time += deltaTime;
             Time.frameCount++;
             foreach (GameObject gameObject in GameObject.all.ToArray())
-                Wake(gameObject);
+                if (gameObject.transform.parent == null)
+                    Wake(gameObject);
             foreach (MonoBehaviour behaviour in Behaviours())
                 if (!behaviour.started && Runs(behaviour))
                 {

@@ -118,12 +118,16 @@ namespace UnityEngine
                     now.Add((a, b));
                     if (touching.Contains((a, b)) || ignored.Contains((a, b)) || (a.GetComponent<Rigidbody>() == null && b.GetComponent<Rigidbody>() == null))
                         continue;
-                    foreach (MonoBehaviour behaviour in a.gameObject.components.OfType<MonoBehaviour>().ToArray())
-                        behaviour.Send("OnCollisionEnter", new Collision(b));
-                    foreach (MonoBehaviour behaviour in b.gameObject.components.OfType<MonoBehaviour>().ToArray())
-                        behaviour.Send("OnCollisionEnter", new Collision(a));
+                    SendCollision(a, b);
+                    SendCollision(b, a);
                 }
             touching = now;
+        }
+
+        static void SendCollision(Collider to, Collider other)
+        {
+            foreach (MonoBehaviour behaviour in to.gameObject.components.OfType<MonoBehaviour>().ToArray())
+                behaviour.Send("OnCollisionEnter", new Collision(other));
         }
 
         internal static void Reset()
