@@ -271,6 +271,9 @@ public class SPGrannyAI : MonoBehaviour
             {
                 StopCoroutine(SearchForClosestObject());
                 Debug.LogError("Object is null?");
+                // Searches again a frame later, so a task with no active item does not restart
+                // the search within itself without end.
+                yield return null;
                 StartCoroutine(SearchForClosestObject());
             }
             else
@@ -569,7 +572,10 @@ public class SPGrannyAI : MonoBehaviour
             }
         }
         if (currentClosestConsumable != null)
+        {
             aIPath.target = currentClosestConsumable.transform;
+            aIPath.destination = currentClosestConsumable.transform.position;
+        }
         IMS.CanCharacterMove(true);
     }
 

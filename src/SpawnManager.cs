@@ -707,15 +707,14 @@ public class SpawnManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Spawns tikiSpawnAmount + 2 torches and writes the +2 back into the field. Each call raises
-    /// the count again, so amount 3 gives 5 torches on the first call and 7 on a second.
+    /// Spawns tikiSpawnAmount + 2 torches on every call, so amount 3 gives 5 torches.
     /// </summary>
     private void SpawnTikiTorch()
     {
         tikiSpawnPoints = GetNewList("TikiSpawnLocations");
 
-        tikiSpawnAmount += 2;//For the rooftop SecondFloor LIGHT CANDLES
-        for (int i = 0; i < tikiSpawnAmount; i++)
+        int tikiAmount = tikiSpawnAmount + 2;//For the rooftop SecondFloor LIGHT CANDLES
+        for (int i = 0; i < tikiAmount; i++)
         {
             // Random.Range with ints excludes the max, and each used marker is removed, so no
             // marker gets two torches. There must be at least as many markers as torches, or an
@@ -747,7 +746,7 @@ public class SpawnManager : MonoBehaviour
                 SpawnCorrectGameobject(rockPrefabMP, rockPrefabSP, spawnPoint);
 
                 rockSpawnPoints.Remove(spawnPoint.gameObject);//Avoid multiple on same place
-                RemoveNullObjectsFromList(tikiSpawnPoints);
+                RemoveNullObjectsFromList(rockSpawnPoints);
             }
         }
     }
@@ -756,7 +755,9 @@ public class SpawnManager : MonoBehaviour
     {
         List<GameObject> tempList = new List<GameObject>();
         foreach (GameObject obj in objectList)
-            tempList.Add(obj);
-        objectList = tempList;
+            if (obj != null)
+                tempList.Add(obj);
+        objectList.Clear();
+        objectList.AddRange(tempList);
     }
 }

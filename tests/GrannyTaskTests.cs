@@ -42,6 +42,17 @@ public class GrannyTaskTests : GameTest
     }
 
     [Fact]
+    public void WaitsWhileHerTaskHasNoActiveItemAndGoesForOneThatComesBack()
+    {
+        level.taskManager.skipDementia = true;
+        Items.ForEach(item => item.SetActive(false));
+        RunFor(1);
+        Items[1].SetActive(true);
+
+        Assert.True(RunUntil(() => !Items[1].activeSelf, 30));
+    }
+
+    [Fact]
     public void WithoutSkipDementiaFetchesTheMedicationBeforeTheTasks()
     {
         GameObject pills = level.taskManager.spawnedDementiaList[0];

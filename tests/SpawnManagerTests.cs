@@ -91,11 +91,11 @@ public class SpawnManagerTests : GameTest
         int handed = NetworkController.instance.networkObjects.Count;
 
         level.spawnManager.ForceSpawnForTesting();
-        Assert.Equal(2 * handed + 2, NetworkController.instance.networkObjects.Count);
+        Assert.Equal(2 * handed, NetworkController.instance.networkObjects.Count);
         Assert.Equal(Spawned().Count, NetworkController.instance.networkObjects.Count);
 
         LevelManager.instance.isServer = false;
         level.spawnManager.ForceSpawnForTesting();
-        Assert.Equal(2 * handed + 2, NetworkController.instance.networkObjects.Count);
+        Assert.Equal(2 * handed, NetworkController.instance.networkObjects.Count);
     }
 }
