@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Pathfinding;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityStandardAssets.Characters.ThirdPerson;
 
 public class SPGrannyAI : MonoBehaviour
@@ -51,13 +50,13 @@ public class SPGrannyAI : MonoBehaviour
     {
         // When dementia is skipped, the first task starts at once. Otherwise the AI waits for
         // DementiaTaskEvent.
-        SPGrannyTaskManager.instance.NewTaskEvent.AddListener(new UnityAction(NewTask));
-        healthScript.TakeDamageEvent.AddListener(new UnityAction(OnTakeDamage));
-        kickScript.OnKickingAnimFinished.AddListener(new UnityAction(OnKickingAnimFinished));
-        IMS.ToddlerAffectedEvent.AddListener(new UnityAction(OnToddlerAffected));
-        IMS.Puppet.onLoseBalance.unityEvent.AddListener(new UnityAction(OnLoseBalance));
+        SPGrannyTaskManager.instance.NewTaskEvent.AddListener(NewTask);
+        healthScript.TakeDamageEvent.AddListener(OnTakeDamage);
+        kickScript.OnKickingAnimFinished.AddListener(OnKickingAnimFinished);
+        IMS.ToddlerAffectedEvent.AddListener(OnToddlerAffected);
+        IMS.Puppet.onLoseBalance.unityEvent.AddListener(OnLoseBalance);
         if (!SPGrannyTaskManager.instance.skipDementia)
-            SPGrannyTaskManager.instance.DementiaTaskEvent.AddListener(new UnityAction(NewDementia));
+            SPGrannyTaskManager.instance.DementiaTaskEvent.AddListener(NewDementia);
         else
             NewTask();
     }
