@@ -24,7 +24,7 @@ public class SPGrannyAI : MonoBehaviour
     public enum AIState { FINDWEAPON, KICK, SHOOT, THROW, PURSUETASK, FINDHEALTH, FREEZEMOVEMENT }
     public AIState aiState;
     AIState oldAIState;
-    public SPGrenade component;
+    public SPGrenade grenade;
     List<Collider> listOfDoors = new List<Collider>();
     List<SPDoorScript> listOfDoorsToClose = new List<SPDoorScript>();
     void OnAIStateChanged()
@@ -67,12 +67,12 @@ public class SPGrannyAI : MonoBehaviour
         // can knock it over.
         if (collision.gameObject.tag == "Interactable")
         {
-            Transform child = collision.transform;
-            if (child.childCount >= 1)
+            Transform interactable = collision.transform;
+            if (interactable.childCount >= 1)
             {
-                if (child.Find("Tiki") != null)
+                if (interactable.Find("Tiki") != null)
                 {
-                    child.GetComponent<Rigidbody>().isKinematic = false;
+                    interactable.GetComponent<Rigidbody>().isKinematic = false;
                 }
             }
         }
@@ -185,16 +185,16 @@ public class SPGrannyAI : MonoBehaviour
                     // health is a multiple of 50.
                     if (distanceFromToddler < (SpawnManager.towns[PlayerPrefs.GetInt("QueuedTown")].dementiaMeter - healthScript.health)/12.5f)
                     {
-                        if (!component || healthScript.health % 50 == 0)
+                        if (!grenade || healthScript.health % 50 == 0)
                         {
-                            component = Instantiate(SpawnManager.publicGrenadePrefabSP).GetComponent<SPGrenade>();
-                            component.gameObject.transform.position = toddler.transform.position;
-                            component.minArmTime = 0.5f;
-                            component.maxArmTime = 1.5f;
+                            grenade = Instantiate(SpawnManager.publicGrenadePrefabSP).GetComponent<SPGrenade>();
+                            grenade.gameObject.transform.position = toddler.transform.position;
+                            grenade.minArmTime = 0.5f;
+                            grenade.maxArmTime = 1.5f;
                             // Negative damage with a radius of 1 is passed to the grenade, which
                             // spawns right at the toddler.
-                            component.damage = -5f;
-                            component.radius = 1f;
+                            grenade.damage = -5f;
+                            grenade.radius = 1f;
                         }
                     }
                     // Attack range is 20 units, or health / 5 if larger. For example, 150 health

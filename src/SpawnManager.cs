@@ -419,9 +419,9 @@ public class SpawnManager : MonoBehaviour
 
             // The chest and its item are separate objects. In multiplayer the item needs its own
             // network spawn, because SpawnBigChestItem only instantiates locally.
-            GameObject clone1 = SpawnBigChestItem(sP);
+            GameObject chestItem = SpawnBigChestItem(sP);
             if (!IsSinglePlayer)
-                NetworkController.instance.SpawnObjectForSpawnManager(clone1);
+                NetworkController.instance.SpawnObjectForSpawnManager(chestItem);
 
         }
     }
@@ -454,9 +454,9 @@ public class SpawnManager : MonoBehaviour
 
             // The item is spawned at the chest marker. In multiplayer it is registered with the
             // network separately from the chest.
-            GameObject clone1 = SpawnChestItem(sP) as GameObject;
+            GameObject chestItem = SpawnChestItem(sP) as GameObject;
             if (!IsSinglePlayer)
-                NetworkController.instance.SpawnObjectForSpawnManager(clone1);
+                NetworkController.instance.SpawnObjectForSpawnManager(chestItem);
         }
     }
 

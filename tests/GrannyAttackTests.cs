@@ -68,7 +68,7 @@ public class GrannyAttackTests : GameTest
         ToddlerAt(6, 0, 12);
         level.granny.GetComponent<SPHealthScript>().TakeDamage(10, "Toddler", "Slingshot");
 
-        SPGrenade grenade = level.ai.component;
+        SPGrenade grenade = level.ai.grenade;
         Assert.True(grenade);
         Assert.Equal(level.toddler.transform.position, grenade.transform.position);
         Assert.Equal(SPGrannyAI.AIState.KICK, level.ai.aiState);
