@@ -515,12 +515,10 @@ public class SPGrannyAI : MonoBehaviour
                 currentTaskObject = null;
                 return;
             }
-            float miniDuration;
-            miniDuration = 5f;
 
             // Other items need a 5 second pickup. Disabling the MeshCollider marks the item as
             // collected, so OnItemCollected fires only once per item.
-            if (currentTaskObject.GetComponent<SPTaskItem>().PickingUpTaskItem(miniDuration, transform))
+            if (currentTaskObject.GetComponent<SPTaskItem>().PickingUpTaskItem(5f, transform))
             {
                 if (currentTaskObject.GetComponent<MeshCollider>().enabled)
                 { 
@@ -612,7 +610,6 @@ public class SPGrannyAI : MonoBehaviour
     {
         MoveToTarget();
 
-        float distanceFromWeapon = Vector3.Distance(aIPath.target.position, transform.position);
         // Within 3 units the pickup is tried, but only with ammo left. The task resumes either
         // way, so an empty weapon is not chased again.
         if (aIPath.remainingDistance <= 3)

@@ -288,8 +288,7 @@ public class SpawnManager : MonoBehaviour
         {
             foreach (GameObject spawnPoint in fireExtinguisherSpawnPoints)
             {
-                Transform sP = spawnPoint.transform;
-                SpawnCorrectGameobject(fireExtinguisherMP, fireExtinguisherSP, sP);
+                SpawnCorrectGameobject(fireExtinguisherMP, fireExtinguisherSP, spawnPoint.transform);
             }
         }
     }
@@ -454,7 +453,7 @@ public class SpawnManager : MonoBehaviour
 
             // The item is spawned at the chest marker. In multiplayer it is registered with the
             // network separately from the chest.
-            GameObject chestItem = SpawnChestItem(sP) as GameObject;
+            GameObject chestItem = SpawnChestItem(sP);
             if (!IsSinglePlayer)
                 NetworkController.instance.SpawnObjectForSpawnManager(chestItem);
         }
